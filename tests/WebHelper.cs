@@ -1,0 +1,42 @@
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+
+namespace Tests
+{
+    /// <summary>Hosts a control in a page with a request, a session and cookies, as a site would.</summary>
+    static class WebHelper
+    {
+        static WebHelper()
+        {
+            // What an ASP.NET host sets for its application domain, so web configuration is read.
+            string dir = System.AppDomain.CurrentDomain.BaseDirectory;
+            System.AppDomain.CurrentDomain.SetData(".appPath", dir);
+            System.AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            System.AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
+            System.AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+        }
+
+        public static Page NewPage(string query = "", string form = null)
+        {
+            HttpContext.Current = null;
+            var page = new Page();
+            var request = new HttpRequest("page.aspx", "http://localhost/page.aspx", query);
+            var context = new HttpContext(request, new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s",
+                new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            typeof(Page).GetField("_context", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(page, context);
+            return page;
+        }
+
+        public static string Render(Control control)
+        {
+            var sw = new StringWriter();
+            control.RenderControl(new HtmlTextWriter(sw));
+            return sw.ToString();
+        }
+    }
+}
