@@ -242,7 +242,11 @@ namespace NhibernateGenerator.Adapter
                     AbstractAdapter.log.Debug(string.Format("The referenced table is {0}", column.FKReference.TableName));
                         many2One = new Many2One();
                         many2One.Column = column.Name.Name.ToString();
-                        many2One.Name = column.Name.Alias.ToCapit();
+                        // Named as EntityAdapter names the property: after the referenced class when
+                        // the column name contains "id".
+                        many2One.Name = column.Name.Name.ToLower().IndexOf("id") >= 0
+                            ? column.FKReference.TableName.Alias.ToCapit() + SUFFIX_OF_PO_CLASS
+                            : column.Name.Alias.ToCapit();
                         many2oneList.Add(many2One);
                 }
             }
