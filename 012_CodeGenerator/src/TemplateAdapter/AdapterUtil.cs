@@ -8,10 +8,15 @@ namespace MELNEMEX.CodeGenerator.TemplateAdapter
 {
     public static class AdapterUtil
     {
-        /// <summary>The output root for a namespace: "Output" and "Shop" give "Output/Shop/".</summary>
+        /// <summary>
+        /// The output root for a namespace, created when missing: "Output" and "Shop" give
+        /// "Output/Shop/".
+        /// </summary>
         public static string GetFilePath(string outputDir, string rootNameSpace)
         {
-            return CheckEndBySlash(CheckEndBySlash(outputDir) + rootNameSpace);
+            string path = CheckEndBySlash(CheckEndBySlash(outputDir) + rootNameSpace);
+            System.IO.Directory.CreateDirectory(path);
+            return path;
         }
 
         /// <summary>Adds a trailing slash to a folder; an empty folder stays empty.</summary>
