@@ -1,6 +1,8 @@
 using MELNEMEX.CodeGenerator.DatabaseModel.Schema;
 using MELNEMEX.CodeGenerator.ListData;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>The schema of examples/shop.sql as the MySql reader gives it (MariaDB on 127.0.0.1).</summary>

@@ -32,6 +32,7 @@ namespace MELNEMEX.CodeGenerator.TemplateAdapter
             this.selectedTableNames = selectedTableNames;
             this.templateFile = templateFile;
             mainSetting.Load();
+            context.Put("RootNameSpace", mainSetting.RootNameSpace);
             InitTemplateEngine();
         }
 

@@ -99,7 +99,8 @@ namespace MELNEMEX.CodeGenerator.TemplateAdapter
         public void Load()
         {
             MainSetting setting = XmlHelper.XmlDeserialize(SETTING_FILE, typeof(MainSetting)) as MainSetting;
-            OutputDir = setting.OutputDir;
+            // Resolved against the working directory, so output paths compare as full paths.
+            OutputDir = System.IO.Path.GetFullPath(setting.OutputDir);
             RootNameSpace = setting.RootNameSpace;
         }
     }
