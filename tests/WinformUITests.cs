@@ -1,0 +1,56 @@
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.Linq;
+using MELNEMEX.CodeGenerator.TemplateAdapter;
+using WinformUIProject;
+using Xunit;
+
+namespace Tests
+{
+    public class WinformUITests
+    {
+        static readonly List<string> Tables = new List<string> { "Customer", "CustomerOrder" };
+
+        static List<FileNameAndCode> Generate(string theme, string duplicate)
+        {
+            return WinformUIManager.ExecuteString(Sample.Shop, Tables, theme, "winform",
+                new List<string> { "Name", "Email", "OrderDate" }, new List<string> { "ID", "Name", "Amount" }, "entity",
+                new List<string> { "Name", "Email", "Credit", "Amount" }, new List<string> { "Name" }, duplicate, null);
+        }
+
+        [Fact]
+        public void NormalThemeGivesFourFilesPerTableThatCompile()
+        {
+            List<FileNameAndCode> files = Generate("unknown", "Email");
+
+            Assert.Equal(new[] { "FrmCustomer.cs", "FrmCustomerOrder.cs", "FrmCustomer.Designer.cs", "FrmCustomerOrder.Designer.cs",
+                "FrmEditCustomer.cs", "FrmEditCustomerOrder.cs", "FrmEditCustomer.Designer.cs", "FrmEditCustomerOrder.Designer.cs" },
+                files.Select(f => f.FileName).ToArray());
+            string search = files[0].Code, searchDesigner = files[2].Code, edit = files[4].Code;
+            Assert.Contains("Matches(item, \"Name\", txtName.Text.Trim())", search);
+            Assert.Contains("Matches(item, \"Email\", txtEmail.Text.Trim())", search);
+            Assert.DoesNotContain("txtOrderDate", search);
+            Assert.Contains("\"ID,Name\"", search);
+            Assert.Contains("this.colName.DataPropertyName = \"Name\";", searchDesigner);
+            Assert.Contains("System.Windows.Forms.TextBox txtName;", searchDesigner);
+            Assert.Contains("if (txtName.Text.Trim().Length == 0)", edit);
+            Assert.DoesNotContain("if (txtEmail.Text.Trim().Length == 0)", edit);
+            Assert.Contains("== txtEmail.Text.Trim()", edit);
+            Assert.DoesNotContain("is already used", Generate("normal", null)[4].Code);
+
+            var parameters = new CompilerParameters(new[] { "System.dll", "System.Xml.dll", "System.Data.dll", "System.Drawing.dll", "System.Windows.Forms.dll" });
+            CompilerResults result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, files.Select(f => f.Code).ToArray());
+            Assert.False(result.Errors.HasErrors, string.Join("\n", result.Errors.Cast<CompilerError>().Select(e => e.ToString())));
+        }
+
+        [Fact]
+        public void VendorThemesDifferOnlyInTheDesignerFiles()
+        {
+            List<FileNameAndCode> normal = Generate("normal", "Email"), devexpress = Generate("devexpress", "Email"), dotnetbar = Generate("dotnetbar", "Email");
+            Assert.Equal(normal[0].Code.Replace("normal", "devexpress"), devexpress[0].Code);
+            Assert.Contains("DevExpress.XtraEditors.TextEdit txtName;", devexpress[2].Code);
+            Assert.Contains("DevExpress.XtraGrid.GridControl gridResult;", devexpress[2].Code);
+            Assert.Contains("DevComponents.DotNetBar.Controls.TextBoxX txtName;", dotnetbar[6].Code);
+        }
+    }
+}
