@@ -21,7 +21,7 @@ namespace Tests
         public static Page NewPage(string query = "", string form = null)
         {
             HttpContext.Current = null;
-            var page = new Page();
+            var page = new Page { EnableEventValidation = false };
             var request = new HttpRequest("page.aspx", "http://localhost/page.aspx", query);
             var context = new HttpContext(request, new HttpResponse(new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s",
@@ -37,6 +37,32 @@ namespace Tests
             var sw = new StringWriter();
             control.RenderControl(new HtmlTextWriter(sw));
             return sw.ToString();
+        }
+    
+        /// <summary>Runs a stage of the control's page lifecycle, as the page would (OnLoad, OnPreRender ...).</summary>
+        public static void Raise(Control control, string stage)
+        {
+            control.GetType().GetMethod(stage, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new[] { typeof(System.EventArgs) }, null)
+                .Invoke(control, new object[] { System.EventArgs.Empty });
+        }
+
+        /// <summary>Clicks a button as a postback would.</summary>
+        public static void Click(System.Web.UI.WebControls.Button button)
+        {
+            Raise(button, "OnClick");
+        }
+
+        /// <summary>The controls below root, depth first.</summary>
+        public static System.Collections.Generic.IEnumerable<Control> All(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                {
+                    yield return grandChild;
+                }
+            }
         }
     }
 }
