@@ -18,6 +18,12 @@ namespace Tests
             System.AppDomain.CurrentDomain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
         }
 
+        // Without a hosting environment the web configuration finds no Web.config, so the
+        // application's own settings (Tests.dll.config) are kept as the ones ConfigurationManager
+        // reads once System.Web has started.
+        static readonly System.Reflection.FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        static readonly object clientConfig = System.Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
+
         public static Page NewPage(string query = "", string form = null)
         {
             HttpContext.Current = null;
@@ -28,7 +34,14 @@ namespace Tests
                 new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
                 HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = context;
-            typeof(Page).GetField("_context", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(page, context);
+            // What Page.ProcessRequest gives the page.
+            foreach (var field in new[] { "_context", "_request", "_response" })
+            {
+                object value = field == "_context" ? context : field == "_request" ? (object)context.Request : context.Response;
+                typeof(Page).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(page, value);
+            }
+            System.Web.Configuration.WebConfigurationManager.GetSection("system.web/pages");
+            configSystem.SetValue(null, clientConfig);
             return page;
         }
 

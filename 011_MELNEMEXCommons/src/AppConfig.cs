@@ -5,9 +5,9 @@ namespace MELNEMEX.OrderWater.Commons
     /// <summary>
     /// Reads the application's appSettings.
     /// </summary>
-    public static class AppConfig
+    public class AppConfig
     {
-        public static string AppConfigGet(string key)
+        public string AppConfigGet(string key)
         {
             return ConfigurationManager.AppSettings[key];
         }

@@ -11,7 +11,7 @@ namespace MELNEMEX.OrderWater.Commons
     {
         public static void InitializeCulture()
         {
-            string name = AppConfig.AppConfigGet("Culture");
+            string name = new AppConfig().AppConfigGet("Culture");
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(string.IsNullOrEmpty(name) ? "zh-CN" : name);
         }
     }

@@ -149,37 +149,33 @@ namespace SearchHelpers
         }
 
         /// <summary>
-        /// allSql and onceSql must not be null, because Trim is called on both.
+        /// The query the pager runs: onceSql (the InSQL) narrowed by the conditions in allSql and
+        /// by extraSql, joined with AND, and ordered by the sort fields in bracket, ascending when
+        /// logicOperatorIsAnd is true. allSql and onceSql must not be null.
         /// </summary>
         public static string BuildFilterClause(string allSql, string onceSql, string extraSql, string bracket, bool logicOperatorIsAnd)
         {
             allSql = allSql.Trim();
             onceSql = onceSql.Trim();
-            if (allSql != string.Empty)
+            // Each condition arrives followed by " and "; the last connector is dropped.
+            if (allSql.EndsWith(" and", StringComparison.OrdinalIgnoreCase))
             {
-                // Remove keeps only the last two characters, so a non-empty allSql shorter than
-                // two characters throws here.
-                if (allSql.Remove(0, allSql.Length - 2) == ".*")
-                {
-                    allSql = allSql.Substring(0, allSql.Length - 2);
-                }
-                // Same check for the last three characters; a two-character allSql throws here.
-                if (allSql.Remove(0, allSql.Length - 3) == ".*)")
-                {
-                    allSql = allSql.Substring(0, allSql.Length - 3);
-                }
-                allSql = "(" + onceSql + " " + allSql;
-            }
-            else
-            {
-                allSql = onceSql + " : {";
+                allSql = allSql.Substring(0, allSql.Length - 4).Trim();
             }
             if (!string.IsNullOrEmpty(extraSql))
             {
-                // Adds the extra condition and a closing bracket to either shape built above.
-                allSql = allSql + string.Format("AND {0})", extraSql);
+                allSql = allSql == string.Empty ? extraSql : string.Format("{0} AND {1}", allSql, extraSql);
             }
-            return allSql;
+            if (allSql != string.Empty)
+            {
+                // A query that already filters keeps its WHERE and gains the conditions.
+                onceSql += (onceSql.IndexOf(" WHERE ", StringComparison.OrdinalIgnoreCase) >= 0 ? " AND " : " WHERE ") + allSql;
+            }
+            if (!string.IsNullOrEmpty(bracket))
+            {
+                onceSql += string.Format(" ORDER BY {0} {1}", bracket, logicOperatorIsAnd ? "ASC" : "DESC");
+            }
+            return onceSql;
         }
     }
 }

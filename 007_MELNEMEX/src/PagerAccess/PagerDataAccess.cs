@@ -98,23 +98,23 @@ namespace PagerAccess
         /// <param name="queryString">SQL语句</param>
         public int CountRecords(string queryString)
         {
-            // The whole query is upper-cased, so the stored query text and the derived sort fields
-            // are upper case.
+            // The query is upper-cased only to find the keywords; the parts keep their own case,
+            // since table names are case-sensitive on some servers.
             string sql = queryString.ToUpper();
-            int selectIndex = sql.LastIndexOf(" FROM ");
+            int selectIndex = sql.LastIndexOf(" ORDER BY ");
             if (selectIndex > 0)
             {
-                // The text before the last " FROM " is kept as the query, and the text after it is
-                // read as the sort list.
-                SelectSql = sql.Substring(0, selectIndex);
+                // The text before the last " ORDER BY " is kept as the query, and the text after
+                // it is read as the sort list and its direction.
+                SelectSql = queryString.Substring(0, selectIndex);
 
                 if (String.IsNullOrEmpty(_pager.SortFieldNames))
                 {
-                    string remainder = sql.Substring(selectIndex + " FROM ".Length);
-                    // Ascending wins when " ASC" appears no later than " DESC". If neither
-                    // appears, both positions are -1, so the order is ascending.
-                    _pager.SortFieldAscend = remainder.IndexOf(" ASC") <= remainder.IndexOf(" DESC");
-                    _pager.SortFieldNames = remainder.Replace(" ASC", "").Replace(" DESC", "").Trim();
+                    string remainder = queryString.Substring(selectIndex + " ORDER BY ".Length);
+                    // Descending only when " DESC" comes after any " ASC"; with neither, both
+                    // positions are -1 and the order is ascending.
+                    _pager.SortFieldAscend = remainder.ToUpper().IndexOf(" ASC") >= remainder.ToUpper().IndexOf(" DESC");
+                    _pager.SortFieldNames = System.Text.RegularExpressions.Regex.Replace(remainder, " (ASC|DESC)\\b", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Trim();
                 }
 
             }
@@ -123,7 +123,7 @@ namespace PagerAccess
                 SelectSql = queryString;
                 if (String.IsNullOrEmpty(_pager.SortFieldNames))
                 {
-                    // With no " FROM " in the query, sorting falls back to a column named ID.
+                    // With no " ORDER BY " in the query, sorting falls back to a column named ID.
                     _pager.SortFieldNames = "ID";
                 }
             }

@@ -1,7 +1,6 @@
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using MELNEMEX.Pager.WinControl;
 
 namespace MELNEMEX.SearchControl
 {
@@ -36,9 +35,9 @@ namespace MELNEMEX.SearchControl
         /// Each box carries its own field name, field type and operator, so the two boxes for one
         /// field become two separate comparisons.
         /// </summary>
-        private SearchControls.TextInputControl CreateControl(FieldInfo fieldInfo, SqlOperator minOpt)
+        private SearchControls.SearchTextBox CreateControl(FieldInfo fieldInfo, SqlOperator minOpt)
         {
-            SearchControls.TextInputControl txtMinValue = new SearchControls.TextInputControl();
+            SearchControls.SearchTextBox txtMinValue = new SearchControls.SearchTextBox();
             txtMinValue.Width = Unit.Pixel(80);
             txtMinValue.FieldName = fieldInfo.FieldName;
             txtMinValue.FieldType = fieldInfo.FieldType;
