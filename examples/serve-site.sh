@@ -9,7 +9,7 @@ run=/tmp/serve-site-$port
 mkdir -p "$run"
 pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$fcgi" 2>/dev/null || true
 [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
-(cd "$dir" && nohup fastcgi-mono-server4 /applications=/:"$dir" /socket=tcp:127.0.0.1:$fcgi >"$run/fastcgi.log" 2>&1 &)
+(cd "$dir" && nohup fastcgi-mono-server4 /applications=/:"$dir" /socket=tcp:127.0.0.1:$fcgi </dev/null >"$run/fastcgi.log" 2>&1 &)
 cat > "$run/nginx.conf" <<CONF
 pid $run/nginx.pid;
 error_log $run/error.log;
@@ -32,5 +32,5 @@ http {
   }
 }
 CONF
-nginx -c "$run/nginx.conf"
+nginx -c "$run/nginx.conf" </dev/null >"$run/nginx.out" 2>&1 || { cat "$run/nginx.out"; exit 1; }
 echo "http://127.0.0.1:$port/"

@@ -665,9 +665,9 @@ namespace MELNEMEX.WebPager
                 // reads it.
                 SetRecordCount(_DbfPager.CountRecords(value));
                 int page = 1;
-                // On postback the page comes from the cookie and is not clamped here. On first
-                // load the page is always 1, clamped to the page count, which gives 0 when there
-                // are no records.
+                // On postback the page comes from the cookie, clamped to the new page count so a
+                // query with fewer rows does not land past its last page. On first load the page
+                // is always 1, clamped to the page count, which gives 0 when there are no records.
                 string paramCurrentPage = PageCookies.GetCookie(this.Page, "CurrentPage");
                 if (!string.IsNullOrEmpty(paramCurrentPage))
                 {
@@ -675,6 +675,7 @@ namespace MELNEMEX.WebPager
                 }
                 if (this.Page.IsPostBack)
                 {
+                    page = Math.Min(Math.Max(page, 1), GetPageCount());
                     this.UpdateStartPageID(page);
                     ViewState["CurrentPage"] = page;
                     BindData(page);
