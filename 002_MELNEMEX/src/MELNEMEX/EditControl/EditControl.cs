@@ -954,7 +954,7 @@ namespace MELNEMEX.EditControl
                     {
                         // Both values are escaped because they end up inside a script string
                         // literal.
-                        string str = string.Format("alert(\"{0}\");setFocus('{1}');", EncodeScriptString(conversionError), EncodeScriptString(lastErrorControl.ClientID));
+                        string str = string.Format("<script type=\"text/javascript\">alert(\"{0}\");setFocus('{1}');</script>", EncodeScriptString(conversionError), EncodeScriptString(lastErrorControl.ClientID));
                         base.Page.RegisterStartupScript("", str);
                     }
                     // Any error stops the save handler from running; with ShowMessageBox off the
