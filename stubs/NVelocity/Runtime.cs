@@ -198,16 +198,14 @@ namespace NVelocity.Runtime
             {
                 if (pos < s.Length && s[pos] == '}') pos++; else name = string.Empty;
             }
-            Node node = null;
             switch (name)
             {
                 case "end":
                 case "else":
                     end = name;
-                    break;
+                    TrimLine(start, text);
+                    return true;
                 case "elseif":
-                    end = name;
-                    break;
                 case "if":
                 case "set":
                 case "foreach":
@@ -216,49 +214,40 @@ namespace NVelocity.Runtime
                     pos = start;
                     return false;
             }
-            if (end == "end" || end == "else")
-            {
-                TrimLine(start, text);
-                return true;
-            }
             SkipSpaces();
             Expect('(');
             ExprParser args = new ExprParser(s, pos);
+            args.SkipSpaces();
+            Node node = null;
+            Expr condition = null;
             if (name == "set")
             {
-                SetNode set = new SetNode();
-                args.SkipSpaces();
                 args.Expect('$');
-                set.Name = args.Identifier();
-                args.SkipSpaces();
+                string variable = args.Identifier();
                 args.Expect('=');
-                set.Value = args.Parse();
-                node = set;
+                node = new SetNode { Name = variable, Value = args.Parse() };
             }
             else if (name == "foreach")
             {
-                ForeachNode loop = new ForeachNode();
-                args.SkipSpaces();
                 args.Expect('$');
-                loop.Variable = args.Identifier();
+                string variable = args.Identifier();
                 args.SkipSpaces();
                 if (args.Identifier() != "in") throw new FormatException("#foreach needs 'in' at " + pos);
-                loop.List = args.Parse();
-                node = loop;
+                node = new ForeachNode { Variable = variable, List = args.Parse() };
             }
             else
             {
-                node = new ElseIfCondition { Condition = args.Parse() };
+                condition = args.Parse();
             }
-            args.SkipSpaces();
             args.Expect(')');
             pos = args.Position;
             TrimLine(start, text);
             text = null;
             if (name == "elseif")
             {
-                pendingCondition = ((ElseIfCondition)node).Condition;
-                end = "elseif";
+                // The enclosing #if reads the condition of the branch that starts here.
+                pendingCondition = condition;
+                end = name;
                 return true;
             }
             if (name == "foreach")
@@ -270,7 +259,6 @@ namespace NVelocity.Runtime
             else if (name == "if")
             {
                 IfNode ifNode = new IfNode();
-                Expr condition = ((ElseIfCondition)node).Condition;
                 while (true)
                 {
                     string branchEnd;
@@ -295,15 +283,6 @@ namespace NVelocity.Runtime
         }
 
         private Expr pendingCondition;
-
-        private class ElseIfCondition : Node
-        {
-            public Expr Condition;
-
-            public override void Render(IContext context, TextWriter writer)
-            {
-            }
-        }
 
         /// <summary>
         /// A directive alone on its line takes the line with it: the indent before it and the
