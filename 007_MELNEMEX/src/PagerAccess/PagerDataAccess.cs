@@ -111,9 +111,10 @@ namespace PagerAccess
                 if (String.IsNullOrEmpty(_pager.SortFieldNames))
                 {
                     string remainder = queryString.Substring(selectIndex + " ORDER BY ".Length);
+                    string upperRemainder = sql.Substring(selectIndex + " ORDER BY ".Length);
                     // Descending only when " DESC" comes after any " ASC"; with neither, both
                     // positions are -1 and the order is ascending.
-                    _pager.SortFieldAscend = remainder.ToUpper().IndexOf(" ASC") >= remainder.ToUpper().IndexOf(" DESC");
+                    _pager.SortFieldAscend = upperRemainder.IndexOf(" ASC") >= upperRemainder.IndexOf(" DESC");
                     _pager.SortFieldNames = System.Text.RegularExpressions.Regex.Replace(remainder, " (ASC|DESC)\\b", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Trim();
                 }
 

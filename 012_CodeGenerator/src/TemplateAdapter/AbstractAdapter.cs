@@ -63,8 +63,7 @@ namespace MELNEMEX.CodeGenerator.TemplateAdapter
             {
                 if (string.IsNullOrEmpty(fileNameOfOutput) && !string.IsNullOrEmpty(templateFile))
                 {
-                    string name = Path.GetFileName(templateFile);
-                    return name.Substring(0, name.IndexOf('.') < 0 ? name.Length : name.IndexOf('.'));
+                    return Path.GetFileName(templateFile).Split('.')[0];
                 }
                 return fileNameOfOutput;
             }

@@ -41,7 +41,6 @@ namespace MELNEMEX.CodeGenerator.TemplateAdapter
                 return string.Empty;
             }
             value = value.Trim('\'', '(', ')');
-            decimal number;
             switch (column.NetType.Name)
             {
                 case "System.String":
@@ -50,22 +49,34 @@ namespace MELNEMEX.CodeGenerator.TemplateAdapter
                     return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase) ? "true" : "false";
                 case "System.Int16":
                 case "System.Int32":
-                case "System.Int64":
                 case "System.Byte":
+                    return NumberLiteral(value, false, string.Empty);
+                case "System.Int64":
+                    return NumberLiteral(value, false, "L");
                 case "System.Double":
+                    return NumberLiteral(value, true, string.Empty);
                 case "System.Single":
+                    return NumberLiteral(value, true, "f");
                 case "System.Decimal":
-                    if (!decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-                    {
-                        return string.Empty;
-                    }
-                    string suffix = column.NetType.Name == "System.Decimal" ? "m" : column.NetType.Name == "System.Single" ? "f" : column.NetType.Name == "System.Int64" ? "L" : string.Empty;
-                    string literal = number.ToString(CultureInfo.InvariantCulture);
-                    return column.NetType.Name == "System.Double" || column.NetType.Name == "System.Single" || column.NetType.Name == "System.Decimal" || literal.IndexOf('.') < 0
-                        ? literal + suffix : string.Empty;
+                    return NumberLiteral(value, true, "m");
                 default:
                     return string.Empty;
             }
+        }
+
+        /// <summary>
+        /// A number with its type's suffix; empty when it does not parse, or has a fraction and the
+        /// type takes none.
+        /// </summary>
+        private static string NumberLiteral(string value, bool fraction, string suffix)
+        {
+            decimal number;
+            if (!decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                return string.Empty;
+            }
+            string literal = number.ToString(CultureInfo.InvariantCulture);
+            return fraction || literal.IndexOf('.') < 0 ? literal + suffix : string.Empty;
         }
     }
 
