@@ -10,7 +10,8 @@ namespace Tests
     {
         static WebHelper()
         {
-            // What an ASP.NET host sets for its application domain, so web configuration is read.
+            // What an ASP.NET host sets for its application domain, so pages and controls can read
+            // the web configuration's defaults.
             string dir = System.AppDomain.CurrentDomain.BaseDirectory;
             System.AppDomain.CurrentDomain.SetData(".appPath", dir);
             System.AppDomain.CurrentDomain.SetData(".appVPath", "/");
@@ -24,7 +25,7 @@ namespace Tests
         static readonly System.Reflection.FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
         static readonly object clientConfig = System.Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
 
-        public static Page NewPage(string query = "", string form = null)
+        public static Page NewPage(string query = "")
         {
             HttpContext.Current = null;
             var page = new Page { EnableEventValidation = false };
@@ -35,14 +36,17 @@ namespace Tests
                 HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = context;
             // What Page.ProcessRequest gives the page.
-            foreach (var field in new[] { "_context", "_request", "_response" })
-            {
-                object value = field == "_context" ? context : field == "_request" ? (object)context.Request : context.Response;
-                typeof(Page).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(page, value);
-            }
+            SetPageField(page, "_context", context);
+            SetPageField(page, "_request", context.Request);
+            SetPageField(page, "_response", context.Response);
             System.Web.Configuration.WebConfigurationManager.GetSection("system.web/pages");
             configSystem.SetValue(null, clientConfig);
             return page;
+        }
+
+        static void SetPageField(Page page, string name, object value)
+        {
+            typeof(Page).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(page, value);
         }
 
         public static string Render(Control control)
@@ -51,7 +55,7 @@ namespace Tests
             control.RenderControl(new HtmlTextWriter(sw));
             return sw.ToString();
         }
-    
+
         /// <summary>Runs a stage of the control's page lifecycle, as the page would (OnLoad, OnPreRender ...).</summary>
         public static void Raise(Control control, string stage)
         {
