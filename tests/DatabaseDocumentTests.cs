@@ -53,7 +53,7 @@ namespace Tests
             string table = File.ReadAllText(Path.Combine(folder, "Table.doc"));
             Assert.StartsWith("{\\rtf1", table);
             Assert.Contains("Customer(Customer table)", table);
-            Assert.True(table.IndexOf(" ID}") < table.IndexOf(" Name}"));
+            Assert.InRange(table.IndexOf(" ID}"), 0, table.IndexOf(" Name}"));
             Assert.Contains(" Customer name}", table);
             Assert.Contains(Rtf("序号"), table);
             Assert.Contains(" VarChar(20)}", table);

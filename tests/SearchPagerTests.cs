@@ -113,6 +113,25 @@ namespace Tests
         }
 
         [Fact]
+        public void YesOnABooleanFieldSearchesForTrue()
+        {
+            SearchControl search = NewSearch(WebHelper.NewPage());
+            Set(Filter(search, "Active"), "1");
+            Assert.Contains("(Active = ?Active)", search.OutSQL);
+            Assert.Equal(true, search.PagerParameters.Single(p => p.Name == "Active").Value);
+        }
+
+        [Fact]
+        public void AnUnreadableValueIsReportedInAnAlert()
+        {
+            Page page = WebHelper.NewPage();
+            SearchControl search = NewSearch(page);
+            Set(Filter(search, "Credit", SqlOperator.MoreThanOrEqual), "abc");
+            Assert.Equal("select * from Customer ORDER BY ID ASC", search.OutSQL);
+            Assert.Matches("<script[^>]*>alert\\(\"构造查询语句有误[^\"<]*\"\\);</script>", WebHelper.Render(page));
+        }
+
+        [Fact]
         public void RememberedValuesComeBackOnANewPage()
         {
             Page page = WebHelper.NewPage();
@@ -175,6 +194,8 @@ namespace Tests
             Assert.Contains("Number", sheet);
             Assert.Contains("Alice Brown", sheet);
             Assert.DoesNotContain("Link", sheet);
+            Assert.DoesNotContain("http://localhost", sheet);
+            Assert.Contains("Alice Brown </td>", sheet);
         }
     }
 }

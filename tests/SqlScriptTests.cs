@@ -75,8 +75,8 @@ namespace Tests
         public void TestDataPutsReferencedTablesFirstAndWrapsIdentityInserts()
         {
             string script = SqlManager.ExecuteString(Sample.Shop, null)[0].Code;
-            Assert.True(script.IndexOf("dbo.Customer(") < script.IndexOf("dbo.CustomerOrder("));
-            Assert.True(script.IndexOf("dbo.Role(") < script.IndexOf("dbo.CustomerRole("));
+            Assert.InRange(script.IndexOf("dbo.Customer("), 0, script.IndexOf("dbo.CustomerOrder("));
+            Assert.InRange(script.IndexOf("dbo.Role("), 0, script.IndexOf("dbo.CustomerRole("));
             Assert.Contains("SET IDENTITY_INSERT Customer ON", script);
             Assert.DoesNotContain("SET IDENTITY_INSERT Role ON", script);
             Assert.Equal(5, System.Text.RegularExpressions.Regex.Matches(script, "Insert into dbo.Role\\(").Count);

@@ -1,3 +1,4 @@
+// Stand-in for NVelocity, the template engine (no registry serves it): the template language's expressions.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+// Stand-in for NVelocity, the template engine (no registry serves it): parsing and merging templates.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -49,9 +49,8 @@ namespace SearchHelpers
                     break;
 
                 case FieldType.Boolean:
-                    // Any text other than "1" gives true, including empty text, and "1" gives
-                    // false.
-                    value = fieldValue != "1";
+                    // "1" gives true; any other text, including empty text, gives false.
+                    value = fieldValue == "1";
                     break;
             }
             return value;

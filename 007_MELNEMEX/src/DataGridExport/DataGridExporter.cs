@@ -160,11 +160,11 @@ namespace DataGridExport
         /// <param name="strHTML">导出的HTML内容</param>
         public static string RewriteLinks(string strHTML)
         {
-            Regex PatternAHREF = new Regex(@"((?:[\S]+[/\\](//)?[\S]+[/\\](//)?[\S]+[/\\](//)?[\S]*)|(?:[\S]+[/\\](//)?[\S]+[/\\](//)?[\S]*)|(?:[\S]+[/\\](//)?[\S]*)|(?:[\.]{1}[/\\]{1}[\S]+))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-            Regex PatternSRC = new Regex(@"(?:[\S]+[/\\](//)?[\S]+[/\\](//)?[\S]+[/\\](//)?[\S]+\.(jpg|gif))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            Regex PatternAHREF = new Regex(@"(?<=\bhref\s*=\s*['""]?)([^'""\s>]+)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            Regex PatternSRC = new Regex(@"(?<=\bsrc\s*=\s*['""]?)([^'""\s>]+)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
             Regex PatternIMG = new Regex(@"((?:[\w]:)(//)|(//))([^\s]+)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-            // Any run of non-space text that contains a slash is passed to ResolveFilename and may
-            // be rewritten.
+            // Only link addresses, the values of href= and src= attributes, are passed to
+            // ResolveFilename and may be rewritten; the cells' text and styles stay as they are.
             strHTML = PatternAHREF.Replace(strHTML, new MatchEvaluator(ResolveFilename));
             strHTML = PatternSRC.Replace(strHTML, new MatchEvaluator(ResolveFilename));
             return strHTML;

@@ -108,9 +108,9 @@ namespace MELNEMEX.SearchControl
                     catch (Exception ex)
                     {
                         // A value that cannot be parsed, such as an unreadable date on an upper
-                        // bound, lands here. The message is shown as a startup script on the page.
+                        // bound, lands here. The message is shown in an alert by a startup script.
                         string errMsg = string.Format("构造查询语句有误！请检查查询字段的设置以及控件的值！错误原因：{0}", ex.Message);
-                        SearchHelper.RegisterStartupScript(this.Page, errMsg);
+                        SearchHelper.RegisterStartupScript(this.Page, "alert(" + HttpUtility.JavaScriptStringEncode(errMsg, true) + ");");
                         _outSQL = InSQL;
                     }
                     //将各个SQL语句连接起来
