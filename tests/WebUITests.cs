@@ -24,7 +24,8 @@ namespace Tests
             Assert.False(Directory.Exists("Output/Shop/UI/Pages/Role"));
             Assert.True(File.Exists("Output/Shop/UI/App_Code/Helper.cs"));
             Assert.True(File.Exists("Output/Shop/UI/UI.csproj"));
-            Assert.True(File.Exists("Output/Shop/UI/Web.config"));
+            Assert.DoesNotContain("Database=", File.ReadAllText("Output/Shop/UI/Web.config"));
+            Assert.Contains("FROM `shop`.`Customer` ORDER BY", File.ReadAllText("Output/Shop/UI/Pages/Customer/ListCustomer.aspx.cs"));
 
             string edit = File.ReadAllText("Output/Shop/UI/Pages/Customer/EditCustomer.aspx");
             Assert.DoesNotContain("ID=\"iD\"", edit);

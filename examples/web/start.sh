@@ -7,7 +7,9 @@ for project in ../../002_MELNEMEX/MELNEMEX.EditControl.csproj ../../003_MELNEMEX
     ../../005_MELNEMEX/MELNEMEX.SearchControl.csproj; do
   dotnet build "$project" -nologo -v q --disable-build-servers -o bin
 done
-dotnet build ../../012_CodeGenerator/MELNEMEX.CodeGenerator.csproj -nologo -v q --disable-build-servers -o /tmp/web-example-mysql >/dev/null
-cp /tmp/web-example-mysql/MySqlConnector.dll /tmp/web-example-mysql/Microsoft.*.dll /tmp/web-example-mysql/System.*.dll bin/
+# MySqlConnector and what it needs, from the schema reader's own build output.
+dotnet build ../../012_CodeGenerator/MELNEMEX.CodeGenerator.csproj -nologo -v q --disable-build-servers >/dev/null
+mysql=../../012_CodeGenerator/bin/Debug/net48
+cp $mysql/MySqlConnector.dll $mysql/Microsoft.*.dll $mysql/System.*.dll bin/
 mkdir -p uploads
 ../serve-site.sh . "${1:-8080}"
