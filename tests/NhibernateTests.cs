@@ -21,7 +21,7 @@ namespace Tests
             string customerMap = files[0].Code, orderMap = files[1].Code, roleMap = files[2].Code;
             Assert.Contains("<generator class=\"identity\" />", customerMap);
             Assert.Contains("<generator class=\"assigned\" />", roleMap);
-            Assert.Contains("<many-to-one name=\"CustomerInfo\" column=\"`CustomerID`\" />", orderMap);
+            Assert.Contains("<many-to-one name=\"CustomerInfo\" column=\"`CustomerID`\" lazy=\"false\" />", orderMap);
             Assert.Contains("<bag name=\"RoleInfoList\" table=\"`CustomerRole`\"", customerMap);
             Assert.Contains("<many-to-many class=\"Shop.RoleInfo,Shop\" column=\"`RoleID`\" />", customerMap);
             Assert.Contains("<property name=\"Name\" column=\"`Name`\" type=\"System.String\" />", customerMap);
