@@ -68,12 +68,11 @@ namespace CodeGenerator
             {
                 jobs.Add("WinForms UI (" + theme + ")", (db, t, p) =>
                 {
-                    List<string> columns = Tables(db, t).SelectMany(table => table.ColumnList.Keys).Distinct().ToList();
+                    List<ColumnInfo> all = Tables(db, t).SelectMany(table => table.ColumnList.Values).ToList();
+                    List<string> columns = all.Select(column => column.Name.Name).Distinct().ToList();
                     // Required: the columns that are NOT NULL and not auto-increment. The lists go by name
                     // for all tables, so a name that is nullable or auto-increment in any of them is left out.
-                    List<ColumnInfo> all = Tables(db, t).SelectMany(table => table.ColumnList.Values).ToList();
-                    List<string> required = all.Where(column => !column.AllowDBNull).Select(column => column.Name.Name)
-                        .Except(all.Where(column => column.AllowDBNull || column.AutoIncrement).Select(column => column.Name.Name)).ToList();
+                    List<string> required = columns.Except(all.Where(column => column.AllowDBNull || column.AutoIncrement).Select(column => column.Name.Name)).ToList();
                     return WinformUIManager.ExecuteString(db, t, theme, "winform", columns, columns, "entity", columns, required, null, p);
                 });
             }
