@@ -34,10 +34,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoKeysToOneTableAndEveryLinkTableAreMappedOnce()
+        {
+            List<FileNameAndCode> files = NhibernateManager.ExecuteString(Sample.Blog, new List<string> { "Article", "Author", "Tag" }, null);
+
+            string articleMap = files.Single(f => f.FileName == "ArticleInfo.hbm.xml").Code;
+            Assert.Contains("<many-to-one name=\"CreatorID\" column=\"`CreatorID`\"", articleMap);
+            Assert.Contains("<many-to-one name=\"EditorID\" column=\"`EditorID`\"", articleMap);
+            Assert.Contains("<many-to-one name=\"SectionInfo\"", articleMap);
+            string article = files.Single(f => f.FileName == "ArticleInfo.cs").Code;
+            Assert.Contains("public virtual AuthorInfo CreatorID", article);
+            Assert.Contains("public virtual AuthorInfo EditorID", article);
+            Assert.Contains("<bag name=\"AuthorInfoList\" table=\"`TagWatcher`\"", files.Single(f => f.FileName == "TagInfo.hbm.xml").Code);
+            Assert.Contains("public virtual IList AuthorInfoList", files.Single(f => f.FileName == "TagInfo.cs").Code);
+        }
+
+        [Fact]
         public void ExecuteWritesTheProjectUnderTheSettingsOutputFolder()
         {
             if (Directory.Exists("Output/Shop")) Directory.Delete("Output/Shop", true);
-            NhibernateManager.Execute(Sample.Shop, new List<string> { "Customer", "Role" }, null);
+            var progress = new StepRecorder();
+            NhibernateManager.Execute(Sample.Shop, new List<string> { "Customer", "Role" }, progress);
+            Assert.Equal(progress.Maximum, progress.Position);
 
             Assert.True(File.Exists("Output/Shop/Entity/CustomerInfo.hbm.xml"));
             Assert.True(File.Exists("Output/Shop/DAL/ICustomerDao.cs"));
@@ -49,6 +67,16 @@ namespace Tests
             Assert.Contains("<Compile Include=\"DAL/RoleDao.cs\" />", project);
             Assert.Contains("<EmbeddedResource Include=\"Entity/CustomerInfo.hbm.xml\" />", project);
             Assert.Contains("\"Project\", \"Project.csproj\"", File.ReadAllText("Output/Shop/Solution.sln"));
+
+            File.Move("NhibernateGenerator/ProjectData.xml", "ProjectData.xml.moved");
+            try
+            {
+                Assert.Throws<FileNotFoundException>(() => NhibernateManager.Execute(Sample.Shop, new List<string> { "Customer" }, null));
+            }
+            finally
+            {
+                File.Move("ProjectData.xml.moved", "NhibernateGenerator/ProjectData.xml");
+            }
         }
     }
 }

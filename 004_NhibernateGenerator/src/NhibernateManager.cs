@@ -15,7 +15,7 @@ using NhibernateGenerator.Adapter;
 namespace NhibernateGenerator
 {
     /// <summary>
-    /// Drives the full generation in a fixed order under a six-step progress bar.
+    /// Drives the full generation in a fixed order under a seven-step progress bar.
     /// </summary>
     public class NhibernateManager
     {
@@ -25,8 +25,8 @@ namespace NhibernateGenerator
         {
             CultureInfoUtil.InitializeCulture();
             int progressPosition = 0;
-            // Must match the number of IncrProgress calls below plus the start step.
-            int numberOfSteps = 6;
+            // Must match the number of IncrProgress calls below.
+            int numberOfSteps = 7;
             string message = CodeGenBeginning.GetString();
             // A false return from the progress helper stops generation, leaving any files already
             // written in place.

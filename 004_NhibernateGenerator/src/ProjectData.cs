@@ -31,11 +31,14 @@ namespace NhibernateGenerator
             {
                 setting = XmlHelper.XmlDeserialize(SETTING_FILE, typeof(ProjectData)) as ProjectData;
                 // If deserialization returns something that is not a ProjectData, the cast yields
-                // null and this line throws, which is caught below.
+                // null and this line throws.
                 this.ProjectNameList = setting.ProjectNameList;
             }
             catch
             {
+                // A missing or unreadable settings file goes to the caller, which cannot generate
+                // without the project names.
+                throw;
             }
         }
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using MELNEMEX.OrderWater.Commons;
 using MELNEMEX.CodeGenerator.DatabaseModel.Schema;
@@ -16,7 +17,7 @@ namespace NhibernateGenerator.Adapter
         protected const string LIST_TYPE = "IList";
         /// <summary>
         /// Loaded in the constructor, so every adapter instance reads the settings file once; if
-        /// loading fails, ProjectNameList stays null.
+        /// loading fails, the constructor throws.
         /// </summary>
         protected ProjectData setting = new ProjectData();
 
@@ -25,7 +26,7 @@ namespace NhibernateGenerator.Adapter
             : base(database, selectedTableNames, templateFile)
         {
             // Must run before the two lines below, which dereference ProjectNameList; if the file
-            // is missing or unreadable, Load swallows the error and the Entity access throws.
+            // is missing or unreadable, Load throws.
             setting.Load();
             // Templates receive the whole per-layer name set, not only the entity project name.
             context.Put("ProjectName", setting.ProjectNameList);
@@ -68,9 +69,11 @@ namespace NhibernateGenerator.Adapter
                     property.NetType = typeName;
                     property.Description = column.Description;
                     // A column whose lowercased name contains "id" anywhere (so "ValidFlag"
-                    // matches too) is named after the referenced table; otherwise it keeps the
+                    // matches too) is named after the referenced table, unless another foreign
+                    // key of the table references the same table; otherwise it keeps the
                     // column's own name.
-                    if (column.Name.Name.ToLower().IndexOf("id") >= 0)
+                    if (column.Name.Name.ToLower().IndexOf("id") >= 0
+                        && tableInfo.ColumnList.Values.Count(c => c.IsForeignKey && c.FKReference.TableName.Equals(column.FKReference.TableName)) == 1)
                     {
                         property.FieldName = column.FKReference.TableName.Alias.ToCamel() + SUFFIX_OF_PO_CLASS;
                         property.PropertyName = column.FKReference.TableName.Alias.ToCapit() + SUFFIX_OF_PO_CLASS;
@@ -125,10 +128,9 @@ namespace NhibernateGenerator.Adapter
                             }
                             else
                             {
-                                // Stops checking any further references to this key once one link
-                                // table is met that points at it from a column other than the
-                                // first.
-                                break;
+                                // A link table that points at this key from a column other than
+                                // the first is skipped; the references after it are still checked.
+                                continue;
                             }
                         }
                     }

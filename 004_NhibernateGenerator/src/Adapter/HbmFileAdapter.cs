@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using MELNEMEX.CodeGenerator.DatabaseModel.Schema;
 using MELNEMEX.CodeGenerator.TemplateAdapter;
@@ -208,11 +209,11 @@ namespace NhibernateGenerator.Adapter
                             string column1 = middleColumnList[1].Name.Name.ToString();
                             string fkTable = middleTable.ColumnList[column1].FKReference.TableName.ToString();
                             string pkTable = column.ParentTable.Name.Name.ToString();
-                            // If the second column points back to this same table, the scan of
-                            // this column's references stops and any remaining ones are skipped.
+                            // If the second column points back to this same table, this middle
+                            // table is skipped and the remaining references are still checked.
                             if (fkTable == pkTable)
                             {
-                                break;
+                                continue;
                             }
                             many2many.Name = MELNEMEX.OrderWater.Commons.StringUtil.ToCapit(fkTable) + SUFFIX_OF_PO_LIST;
                             // Produces "Root.ClassInfo,Root", the type name followed by the
@@ -243,8 +244,9 @@ namespace NhibernateGenerator.Adapter
                         many2One = new Many2One();
                         many2One.Column = column.Name.Name.ToString();
                         // Named as EntityAdapter names the property: after the referenced class when
-                        // the column name contains "id".
+                        // the column name contains "id" and no other foreign key references that table.
                         many2One.Name = column.Name.Name.ToLower().IndexOf("id") >= 0
+                            && tableInfo.ColumnList.Values.Count(c => c.IsForeignKey && c.FKReference.TableName.Equals(column.FKReference.TableName)) == 1
                             ? column.FKReference.TableName.Alias.ToCapit() + SUFFIX_OF_PO_CLASS
                             : column.Name.Alias.ToCapit();
                         many2oneList.Add(many2One);

@@ -85,6 +85,7 @@ namespace NhibernateGenerator.Adapter
                 catch (IOException e)
                 {
                     Console.WriteLine("There is an error when copying the DLL files:" + e.Message);
+                    throw;
                 }
             }
         }
