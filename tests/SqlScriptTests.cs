@@ -83,6 +83,10 @@ namespace Tests
 
             SqlManager.Execute(Sample.Shop, null);
             Assert.Equal(script, File.ReadAllText("Output/Shop/database.sql"));
+
+            // Article and Section refer to each other; Cover is binary.
+            string blog = SqlManager.ExecuteString(Sample.Blog, null)[0].Code;
+            Assert.Contains("Insert into dbo.Article(ArticleID, CreatorID, EditorID, SectionID, Cover) Values(2, 2, 2, 2, 0x02)", blog);
         }
     }
 }

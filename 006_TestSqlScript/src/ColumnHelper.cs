@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MELNEMEX.CodeGenerator.DatabaseModel.Schema;
 
 namespace TestSqlScript
@@ -12,6 +13,11 @@ namespace TestSqlScript
        private TableInfo tableInfo;
 
        private int sqlLength = 1;
+
+       /// <summary>
+       /// The tables on the chain of references being followed, so that a cycle ends.
+       /// </summary>
+       private List<TableInfo> searchPath = new List<TableInfo>();
 
        public ColumnHelper(TableInfo tableInfo)
        {
@@ -111,7 +117,7 @@ namespace TestSqlScript
                        defaltValue = string.Format("{0}.{0}", identity);
                        break;
                    case "system.byte[]":
-                       defaltValue = string.Format("'0x0{0}'", identity);
+                       defaltValue = string.Format("0x0{0}", identity);
                        break;
                    case "system.datetime":
                        // Uses the current culture's short date format, so the text can differ
@@ -119,9 +125,9 @@ namespace TestSqlScript
                        defaltValue = string.Format("'{0}'", DateTime.Now.ToShortDateString());
                        break;
                    case "system.guid":
-                       defaltValue = string.Format("'{{38ECD040-E717-4936-A6BC-E538EEF5FBB{0}}}'", identity);
-                       // Key Guid columns take the fixed pattern with the counter as the last
-                       // digit, so row 2 and row 12 would differ only in length; other Guid
+                       defaltValue = string.Format("'{{38ECD040-E717-4936-A6BC-E538EEF5{0:X4}}}'", identity);
+                       // Key Guid columns take the fixed pattern with the counter as the last four
+                       // hex digits, so each row up to 65535 gets its own valid GUID; other Guid
                        // columns get a new random value.
                        if (columnInfo.IsKey)
                        {
@@ -155,6 +161,7 @@ namespace TestSqlScript
        private int SearchTableDeep(TableInfo tableInfo)
        {
            int length = 0;
+           searchPath.Add(tableInfo);
            foreach (ColumnInfo col in tableInfo.ColumnList.Values)
            {
                if (col.IsForeignKey)
@@ -164,9 +171,9 @@ namespace TestSqlScript
                    // The indexer requires the referenced table to exist in TableList; a missing
                    // name throws.
                    TableInfo tempTableInfo = tableInfo.ParentDatabase.TableList[fkTableName];
-                   // Only a direct self-reference is skipped; a cycle across two or more tables
-                   // would recurse without end.
-                   if(!tempTableInfo.Name.Equals(tableInfo.Name))
+                   // A table already on the chain is skipped, so a self-reference or a cycle
+                   // across two or more tables adds nothing and ends the search.
+                   if(!searchPath.Contains(tempTableInfo))
                    {
                        int lengthTemp = SearchTableDeep(tempTableInfo)+1;
                        if (lengthTemp > length)
@@ -176,6 +183,7 @@ namespace TestSqlScript
                    }
                }
            }
+           searchPath.Remove(tableInfo);
            if (length <= 0)
            {
                return 0;
