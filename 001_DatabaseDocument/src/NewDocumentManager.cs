@@ -131,7 +131,8 @@ namespace DatabaseDocument
                     builder.Write(title);
                 }
                 builder.StartTable();
-                // Header rows repeat at the top of each page when the table spans pages.
+                // The title and column header rows repeat at the top of each page when the table
+                // spans pages.
                 builder.RowFormat.HeadingFormat = true;
                 builder.ParagraphFormat.Alignment = ParagraphAlignment.Left;
 
@@ -171,6 +172,8 @@ namespace DatabaseDocument
                     builder.Write(dataTable.Columns[i].Caption);
                 }
                 builder.EndRow();
+                // Only the two rows above repeat; the data rows are ordinary rows.
+                builder.RowFormat.HeadingFormat = false;
 
                 // Add data
                 for (int i = 0; i < dataTable.Rows.Count; i++)
@@ -285,6 +288,11 @@ namespace DatabaseDocument
                 // The groupCount argument is passed but FillPackageContent never uses it; every
                 // table is titled with its own name.
                 FillPackageContent(doc, builder, packageSet[packageName], CodeGenParameterList.GetString(), 2, packageName, newFileName);
+                // A cancel while a package is filled stops the whole document, which is not saved.
+                if (progress != null && progress.IsAborting)
+                {
+                    return;
+                }
             }
 
             doc.Save(newFileName, SaveFormat.Doc);

@@ -189,7 +189,6 @@ namespace Aspose.Words
             rowCells.Clear();
             cellDefinitions.Clear();
             cellRight = 0;
-            RowFormat.HeadingFormat = false;
         }
 
         public void EndTable()
@@ -208,7 +207,7 @@ namespace Aspose.Words.Tables
 
     public class RowFormat
     {
-        /// <summary>The row repeats as a heading on every page.</summary>
+        /// <summary>The row repeats as a heading on every page; kept for the rows after it until changed.</summary>
         public bool HeadingFormat { get; set; }
     }
 
