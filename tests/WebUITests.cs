@@ -11,7 +11,9 @@ namespace Tests
         public void ExecuteWritesPagesForSelectedTablesHelperAndProject()
         {
             if (Directory.Exists("Output/Shop/UI")) Directory.Delete("Output/Shop/UI", true);
-            WebUIManager.Execute(Sample.Shop, new List<string> { "Customer", "CustomerOrder", "CustomerRole" }, null);
+            var progress = new StepRecorder();
+            WebUIManager.Execute(Sample.Shop, new List<string> { "Customer", "CustomerOrder", "CustomerRole" }, progress);
+            Assert.Equal(progress.Maximum, progress.Position);
 
             foreach (string page in new[] { "Edit", "View", "List" })
             {

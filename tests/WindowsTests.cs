@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using MELNEMEX.CodeGenerator.DatabaseModel.Schema;
@@ -56,6 +57,20 @@ namespace Tests
             Assert.False(afterCancel);
         }
 
+        [Fact]
+        public void AModelessWindowShowsThePartOfItsRangeDoneAndAutoClosesAfterAWarning()
+        {
+            var window = new ProgressWindow();
+            window.Show();
+            window.Begin(ProgressAutoCloseTypes.AutoClose, 0, 0);
+            window.SetRange(2, 6);
+            window.StepTo(3);
+            Assert.EndsWith("已完成 25%", window.Text);
+            window.AddMessage(ProgressMessageTypes.Warning, "careful");
+            window.End();
+            Assert.True(window.IsDisposed);
+        }
+
         static DbInstanceInfo Instance(string kind)
         {
             var db = new DatabaseInfo { Name = new NameInfo("shop") };
@@ -88,6 +103,16 @@ namespace Tests
             new FillTablesCommand(null, Instance("oracle"), tree, "none").Execute();
             Assert.Equal("Billing", tree.Nodes[1].Nodes[3].Nodes[0].Text);
             Assert.Null(tree.SelectedNode);
+
+            // A database without a name fails the fill: its error is shown (and closed here), the
+            // wait cursor goes.
+            DbInstanceInfo broken = Instance("mysql");
+            broken.DatabaseList["shop"].Name = null;
+            var closer = new System.Windows.Forms.Timer { Interval = 200 };
+            closer.Tick += (s, e) => { closer.Stop(); foreach (Form open in Application.OpenForms.Cast<Form>().ToList()) open.Close(); };
+            closer.Start();
+            new FillTablesCommand(null, broken, tree, "shop").Execute();
+            Assert.Equal(Cursors.Default, Cursor.Current);
         }
     }
 }

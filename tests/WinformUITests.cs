@@ -16,17 +16,19 @@ namespace Tests
     {
         static readonly List<string> Tables = new List<string> { "Customer", "CustomerOrder" };
 
-        static List<FileNameAndCode> Generate(string theme, string duplicate)
+        static List<FileNameAndCode> Generate(string theme, string duplicate, MELNEMEX.Windows.Forms.IProgressCallback progress = null)
         {
             return WinformUIManager.ExecuteString(Sample.Shop, Tables, theme, "winform",
                 new List<string> { "Name", "Email", "OrderDate" }, new List<string> { "ID", "Name", "Amount" }, "entity",
-                new List<string> { "Name", "Email", "Credit", "Amount" }, new List<string> { "Name" }, duplicate, null);
+                new List<string> { "Name", "Email", "Credit", "Amount" }, new List<string> { "Name" }, duplicate, progress);
         }
 
         [Fact]
         public void NormalThemeGivesFourFilesPerTableThatCompile()
         {
-            List<FileNameAndCode> files = Generate("unknown", "Email");
+            var progress = new StepRecorder();
+            List<FileNameAndCode> files = Generate("unknown", "Email", progress);
+            Assert.Equal(progress.Maximum, progress.Position);
 
             Assert.Equal(new[] { "FrmCustomer.cs", "FrmCustomerOrder.cs", "FrmCustomer.Designer.cs", "FrmCustomerOrder.Designer.cs",
                 "FrmEditCustomer.cs", "FrmEditCustomerOrder.cs", "FrmEditCustomer.Designer.cs", "FrmEditCustomerOrder.Designer.cs" },

@@ -37,8 +37,8 @@ namespace WebUIGenerator.Adapter
                     if (columnInfo.AutoIncrement || columnInfo.Name.Name.ToString() == "ID")
                         continue;
 
-                    // The names are matched in lower case, e.g. "Int32" becomes "int32". That
-                    // value has no case of its own and falls to default, which gives a TextBox.
+                    // The names are matched in lower case, e.g. "Int32" becomes "int32"; a type with
+                    // no case of its own falls to default, which gives a TextBox.
                     strType = columnInfo.NetType.Alias.ToLower();
                     switch (strType)
                     {
@@ -62,6 +62,7 @@ namespace WebUIGenerator.Adapter
                         case "single":
                         case "int":
                         case "int16":
+                        case "int32":
                         case "int64":
                         case "short":
                         case "long":

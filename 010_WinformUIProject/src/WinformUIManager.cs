@@ -35,7 +35,7 @@ namespace WinformUIProject
             CultureInfoUtil.InitializeCulture();
 
             int curStep = 0;
-            // Progress is set to three steps although four adapters run below.
+            // Three steps: the search forms, the edit forms and the end.
             int totalStep = 3;
 
             string beginMessage = CodeGenBeginning.GetString();
@@ -55,6 +55,10 @@ namespace WinformUIProject
 
             IAdapter adapter = null;
 
+            if (!ProgressBarHelper.IncrProgress(progress, CodeGenWebUIList.GetString(), ref curStep))
+            {
+                return null;
+            }
             // The code-behind template is the same for every theme; only the designer templates
             // vary.
             adapter = new SearchFormAdapter(databaseInfo, selectedTableNames, uiThremeType, framework, searchFields, searchDisplay, listDataType, $"{ProjectPath}Templates/FrmItemDetail.cs.vm");
@@ -80,6 +84,10 @@ namespace WinformUIProject
             adapter = new SearchFormDesinerAdapter(databaseInfo, selectedTableNames, uiThremeType, framework, searchFields, searchDisplay, listDataType, $"{ProjectPath}Templates/{templateFileName}");
             resultSet.AddRange(adapter.ExecuteString());
 
+            if (!ProgressBarHelper.IncrProgress(progress, CodeGenWebUIModify.GetString(), ref curStep))
+            {
+                return null;
+            }
             adapter = new EditFormAdapter(databaseInfo, selectedTableNames, uiThremeType, framework, editFields, editCheck, duplicateCheckField, $"{ProjectPath}Templates/FrmEditItemDetail.cs.vm");
             resultSet.AddRange(adapter.ExecuteString());
 
@@ -101,6 +109,10 @@ namespace WinformUIProject
             adapter = new EditFormDesinerAdapter(databaseInfo, selectedTableNames, uiThremeType, framework, editFields, editCheck, duplicateCheckField, $"{ProjectPath}Templates/{templateFileName}");
             resultSet.AddRange(adapter.ExecuteString());
 
+            if (!ProgressBarHelper.IncrProgress(progress, endMessage, ref curStep))
+            {
+                return null;
+            }
             return resultSet;
         }
     }

@@ -24,9 +24,9 @@ namespace WebUIGenerator
 
 
             int iCurrent = 0;
-            // This total covers one start step and five increments, so the bar never reaches 8;
-            // the steps must be counted again if stages are added.
-            int iTotal = 8;
+            // One step for each of the five increments below, so the last one fills the bar; the
+            // steps must be counted again if stages are added.
+            int iTotal = 5;
             string message = MELNEMEX.CodeGenerator.Strings.CodeGenBeginning.GetString();
             string strpro = string.Empty;
 

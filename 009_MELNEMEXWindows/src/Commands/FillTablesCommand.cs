@@ -98,8 +98,6 @@ namespace MELNEMEX.Windows.Commands
 				}
 
 
-				Cursor.Current = Cursors.Default;
-				tablesTreeView.EndUpdate();
 				// Collapse everything, then expand the database whose text equals
 				// selectedDatabaseName; with no match nothing is selected, and with several the
 				// last stays selected.
@@ -120,6 +118,12 @@ namespace MELNEMEX.Windows.Commands
 				LogHelper.Error(e);
 				System.Windows.Forms.MessageBox.Show(e.Message,"Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 			} 
+			finally
+			{
+				// The tree repaints and the cursor comes back whether or not the nodes were built.
+				Cursor.Current = Cursors.Default;
+				tablesTreeView.EndUpdate();
+			}
 		}
 		#endregion
 

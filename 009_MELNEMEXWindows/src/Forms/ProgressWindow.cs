@@ -289,8 +289,9 @@ namespace MELNEMEX.Windows.Forms
 				switch (autoClose)
 				{
 					case ProgressAutoCloseTypes.AutoClose:
+						// Closing disposes a window shown modelessly, so nothing follows.
 						Close();
-						break;
+						return;
 
 					case ProgressAutoCloseTypes.WaitOnEnd:
 						Invoke(new MethodInvoker(DoSetCompleted));
@@ -308,7 +309,7 @@ namespace MELNEMEX.Windows.Forms
 						break;
 				}
 
-				// Expands the log whenever a warning or error was recorded.
+				// Expands the log whenever a warning or error was recorded and the window stays open.
 				if (totalErrors > 0)
 				{
 					Invoke(new MoreLessInvoker(DoSetMoreLess), new object[] { true });
@@ -353,8 +354,9 @@ namespace MELNEMEX.Windows.Forms
 
 		private void UpdateStatusText()
 		{
-            // Example: Value 40 in range 0–200 gives 40 * 100 / 200 = 20 for the status format.
-            Text = txtMessage1.Text.Trim() + MELNEMEX.CodeGenerator.Strings.ProgressBarComplete.GetString((int)(progressBar.Value * 100 / (progressBar.Maximum - progressBar.Minimum)));
+            // Example: Value 40 in range 0–200 gives 40 * 100 / 200 = 20 for the status format; an
+            // empty range counts as one step wide.
+            Text = txtMessage1.Text.Trim() + MELNEMEX.CodeGenerator.Strings.ProgressBarComplete.GetString((int)((progressBar.Value - progressBar.Minimum) * 100 / Math.Max(progressBar.Maximum - progressBar.Minimum, 1)));
 		}
 
 		private void AbortWork()
