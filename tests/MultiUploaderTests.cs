@@ -17,7 +17,7 @@ namespace Tests
             var files = new DataTable();
             files.Columns.Add("Name");
             files.Columns.Add("Id");
-            files.Rows.Add("a.txt", "1");
+            files.Rows.Add("R&D notes.txt", "1");
             uploader.ShowFiles = files;
             uploader.DataBind();
 
@@ -25,7 +25,8 @@ namespace Tests
 
             Assert.Contains("type=\"file\"", html);
             Assert.Contains("function FileInput(name, input, onchange)", html);
-            Assert.Contains("a.txt", html);
+            Assert.Contains(">R&amp;D notes.txt</span>", html);
+            Assert.Contains("style=\"width:300px\"", html);
             Assert.Contains("RemoveUpload(this", html);
             Assert.Contains("Image=true", html);
             Assert.Contains("function RemoveUpload(link, doc, hiddenId, textField, valueField)", html);

@@ -259,10 +259,13 @@ namespace MELNEMEX.MultiUploader
 			
 			if(Context.Request[UniqueMark + "Image"] != null || Context.Request["$DrareLia$DesignImage"] != null)
 			{
-				Bitmap img = new Bitmap(asm.GetManifestResourceStream("MELNEMEX.MultiUploader.rect.gif"));
-				Context.Response.Clear();
-				img.Save(Context.Response.OutputStream, ImageFormat.Gif);
-				img.Dispose();
+				using(Stream gif = asm.GetManifestResourceStream("MELNEMEX.MultiUploader.rect.gif"))
+				{
+					Bitmap img = new Bitmap(gif);
+					Context.Response.Clear();
+					img.Save(Context.Response.OutputStream, ImageFormat.Gif);
+					img.Dispose();
+				}
 				Context.Response.End();
 			}
 			else if(Context.Request.Files.Count > 0)
@@ -275,12 +278,17 @@ namespace MELNEMEX.MultiUploader
 		#region Rendering
 		public override void RenderBeginTag(HtmlTextWriter writer)
 		{
-			writer.Write(string.Format(ScriptParams, ThisClientID, Width.Value, DataTextField, DataValueField));
+			writer.Write(string.Format(ScriptParams, ThisClientID, Width.ToString(), DataTextField, DataValueField));
 			//页面公用的FileInput Script
-			Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream("MELNEMEX.MultiUploader.CommonScript.htm");
-			s.Position = 0;
-			StreamReader sr = new StreamReader(s);
-			string js = HttpUtility.UrlDecode(sr.ReadToEnd()).Replace("[ThisPagePath]", HttpUtility.JavaScriptStringEncode(basePath));
+			string js;
+			using(Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream("MELNEMEX.MultiUploader.CommonScript.htm"))
+			{
+				s.Position = 0;
+				using(StreamReader sr = new StreamReader(s))
+				{
+					js = HttpUtility.UrlDecode(sr.ReadToEnd()).Replace("[ThisPagePath]", HttpUtility.JavaScriptStringEncode(basePath));
+				}
+			}
 			if(!Page.IsStartupScriptRegistered(ScriptKey))
 			{
 				Page.RegisterStartupScript(ScriptKey, js);	
@@ -303,11 +311,11 @@ namespace MELNEMEX.MultiUploader
 						writer.AddAttribute(HtmlTextWriterAttribute.Tabindex,"1");
 						writer.AddAttribute(HtmlTextWriterAttribute.Href, dr[NavigationUrlField].ToString());
 						writer.RenderBeginTag(HtmlTextWriterTag.A);
-						writer.Write(dr[DataTextField].ToString());	
+						writer.WriteEncodedText(dr[DataTextField].ToString());	
 						writer.RenderEndTag();
 					}
 					else 
-						writer.Write(dr[DataTextField].ToString());
+						writer.WriteEncodedText(dr[DataTextField].ToString());
 
 					writer.RenderEndTag();
 					writer.Write(@"&nbsp;&nbsp;<IMG src=""[ThisPagePath]Image=true""> ".Replace("[ThisPagePath]", HttpUtility.HtmlAttributeEncode(basePath)));	
@@ -329,7 +337,7 @@ namespace MELNEMEX.MultiUploader
 			writer.AddAttribute(HtmlTextWriterAttribute.Type, "file");
 			writer.AddAttribute(HtmlTextWriterAttribute.Id, ThisClientID);
 			writer.AddAttribute(HtmlTextWriterAttribute.Name, ThisClientID);
-			writer.AddAttribute(HtmlTextWriterAttribute.Style, string.Format("width:{0}",Width.Value));
+			writer.AddAttribute(HtmlTextWriterAttribute.Style, string.Format("width:{0}",Width));
 			writer.AddAttribute(HtmlTextWriterAttribute.Onchange, ThisClientID+"ChooseFile()");
 			writer.RenderBeginTag(HtmlTextWriterTag.Input);
 			writer.RenderEndTag();			
