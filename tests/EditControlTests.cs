@@ -111,6 +111,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AWideFieldAfterAnotherKeepsItsSpanAndEveryFieldIsPlaced()
+        {
+            Page page = WebHelper.NewPage();
+            var form = new HtmlForm { ID = "form1" };
+            page.Controls.Add(form);
+            var edit = new EditControl { ID = "edit", RowControls = 4 };
+            form.Controls.Add(edit);
+            edit.EidtFields = new[] { "A", "B", "C", "D", "E", "F", "G" }
+                .Select(name => new FieldInfo(name, "Field" + name, FieldType.String) { ColumnSpan = name == "B" ? 2 : 0 }).ToArray();
+            edit.EntityObject = new Customer();
+            edit.ControlType = ControlType.Add;
+            WebHelper.Raise(edit, "OnLoad");
+            string html = WebHelper.Render(page);
+
+            Assert.Contains("FieldG：", html);
+            Assert.Equal(2, edit.EidtFields[1].ColumnSpan);
+        }
+
+        [Fact]
         public void EditFillsFromTheEntityViewIsReadOnlyAndCancelCallsBack()
         {
             var customer = new Customer { Name = "Bob", Visits = 3, City = "R" };

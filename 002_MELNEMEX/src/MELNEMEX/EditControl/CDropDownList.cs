@@ -20,7 +20,7 @@ namespace MELNEMEX.EditControl
 		{
 			get
 			{
-				return this.SelectedItem.Text;
+				return this.SelectedItem == null ? string.Empty : this.SelectedItem.Text;
 			}
 			set
 			{

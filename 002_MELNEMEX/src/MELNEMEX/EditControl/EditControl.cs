@@ -213,7 +213,7 @@ namespace MELNEMEX.EditControl
         /// <summary>
         /// 获取和设置一行显示的控制数目
         /// </summary>
-        [Category("显示"), Description("每行放置的控件组数目，默认为2个"), DefaultValue(4)]
+        [Category("显示"), Description("每行放置的控件组数目，默认为2个"), DefaultValue(2)]
         public int RowControls
         {
             get
@@ -771,16 +771,16 @@ namespace MELNEMEX.EditControl
                         TableCell controlCell = AddCell(tr, w2);
                         controlCell.BackColor = this.ContentBackColor;
                         this.SetCellWidth(controlCell, index++);
-                        // When a spanning field is not first in its row, its span is cut to the
-                        // slots left in the row. This changes the FieldInfo held in session, so
-                        // the reduced span persists into later requests.
+                        // When a spanning field is not first in its row and is wider than the slots
+                        // left in the row, its span is cut to them. This changes the FieldInfo held
+                        // in session, so the reduced span persists into later requests.
                         if (f.ColumnSpan > 0)
                         {
                             int surCol = this.RowControls;
                             if (placed > 0)
                             {
                                 surCol = surCol - placed;
-                                f.ColumnSpan = surCol;
+                                f.ColumnSpan = Math.Min(f.ColumnSpan, surCol);
                             }
                             // Each group is a label cell plus a content cell, so spanning n groups
                             // covers 2n cells, minus the one used by this field's label: n = 2
@@ -1007,7 +1007,7 @@ namespace MELNEMEX.EditControl
             // ColumnWidth lists widths for one row of label and content cells, reused on every
             // row. Example: 2 groups per row give 4 positions, so cell index 5 maps to position 1.
             int ci = index % (this.RowControls * 2);
-            if (this.ColumnWidth != null && ci < this.ColumnWidth.Length - 1)
+            if (this.ColumnWidth != null && ci < this.ColumnWidth.Length)
             {
                 cell.Width = this.ColumnWidth[ci];
             }
