@@ -122,6 +122,28 @@ namespace Tests
         }
 
         [Fact]
+        public void StartAtFindsValuesBeginningWithTheText()
+        {
+            SearchControl search = NewSearch(WebHelper.NewPage());
+            Control name = Filter(search, "Name");
+            name.GetType().GetProperty("Operator").SetValue(name, SqlOperator.StartAt);
+            Set(name, "Ca");
+            Assert.Contains("(Name LIKE ?Name)", search.OutSQL);
+            object value = search.PagerParameters.Single().Value;
+            Assert.Equal("Ca%", value);
+
+            using (var connection = new MySqlConnection(Sample.ConnectionString))
+            {
+                connection.Open();
+                var command = new MySqlCommand(search.OutSQL, connection);
+                command.Parameters.AddWithValue("Name", value);
+                var rows = new DataTable();
+                new MySqlDataAdapter(command).Fill(rows);
+                Assert.Equal("Carol White", rows.Rows.Cast<DataRow>().Single()["Name"]);
+            }
+        }
+
+        [Fact]
         public void AnUnreadableValueIsReportedInAnAlert()
         {
             Page page = WebHelper.NewPage();
@@ -143,6 +165,45 @@ namespace Tests
             Page next = WebHelper.NewPage();
             foreach (string key in cookies.AllKeys) next.Request.Cookies.Add(cookies[key]);
             Assert.Equal("Smith", Get(Filter(NewSearch(next), "Name")));
+        }
+
+        static Pager NewPager(Page page, DataGrid grid, Action<Pager> configure)
+        {
+            var form = new HtmlForm { ID = "form1" };
+            page.Controls.Add(form);
+            var pager = new Pager { ID = "pager", BindControlID = "grid", PageRecords = 10, ExportEnabled = true };
+            configure(pager);
+            form.Controls.Add(grid);
+            form.Controls.Add(pager);
+            WebHelper.Raise(pager, "OnLoad");
+            return pager;
+        }
+
+        [Fact]
+        public void FirstLoadOpensTheStartPageOrTheSessionsAndExportsGeneratedColumns()
+        {
+            var grid = new DataGrid { ID = "grid" };
+            Pager pager = NewPager(WebHelper.NewPage(), grid, p => p.StartPage = 2);
+            pager.SQL = "SELECT ID, Name FROM Customer ORDER BY ID";
+            Assert.Equal(2, pager.CurrentPage);
+            Assert.Equal(11, ((DataTable)grid.DataSource).Rows[0]["ID"]);
+
+            try
+            {
+                WebHelper.Click(WebHelper.All(pager).OfType<Button>().Single(b => b.ID == "ExportButton"));
+            }
+            catch (System.Reflection.TargetInvocationException e) when (e.InnerException is NullReferenceException || e.InnerException is System.Threading.ThreadAbortException)
+            {
+                // Response.End, as in the test below.
+            }
+            Assert.Contains("Karen Adams", pager.Page.Response.Output.ToString());
+
+            Page next = WebHelper.NewPage();
+            next.Session["customers"] = 3;
+            var nextGrid = new DataGrid { ID = "grid" };
+            Pager restored = NewPager(next, nextGrid, p => p.StartPageID = "customers");
+            restored.SQL = "SELECT ID, Name FROM Customer ORDER BY ID";
+            Assert.Equal(21, ((DataTable)nextGrid.DataSource).Rows[0]["ID"]);
         }
 
         [Fact]

@@ -28,6 +28,11 @@ namespace SearchHelpers
                         // matches anywhere in the column; a null value throws here.
                         value = string.Format("%{0}%", fieldValue.Trim());
                     }
+                    else if (sqlOperator == SqlOperator.StartAt)
+                    {
+                        // "abc" becomes "abc%", matching at the start of the column.
+                        value = string.Format("{0}%", fieldValue.Trim());
+                    }
                     else
                     {
                         value = fieldValue;
@@ -120,10 +125,9 @@ namespace SearchHelpers
                     sql = string.Format("({0} <= {1})", fieldName, fieldValue);
                     break;
 
-                // The % is written straight after the parameter reference, as in "(Name LIKE
-                // @p1%)".
+                // The % is in the parameter's value (BuildFieldValue), as in "(Name LIKE @p1)".
                 case SqlOperator.StartAt:
-                    sql = string.Format("({0} LIKE {1}%)", fieldName, fieldValue);
+                    sql = string.Format("({0} LIKE {1})", fieldName, fieldValue);
                     break;
 
                 case SqlOperator.Like:

@@ -113,9 +113,9 @@ namespace DataGridExport
                 string strItems = "";
                 for (int c = 0; c < cellArray.Count; c++)
                 {
-                    // Cells are matched to columns by index, so a row must have at least as many
-                    // cells as the grid has columns.
-                    if (wg.Columns[c].Visible)
+                    // Cells are matched to columns by index; cells past the Columns collection
+                    // belong to automatically generated columns, which are always shown.
+                    if (c >= wg.Columns.Count || wg.Columns[c].Visible)
                     {
                         string strText = "";
                         // Only visible Label, LiteralControl and HyperLink controls contribute
@@ -139,6 +139,11 @@ namespace DataGridExport
                                     }
                                 }
                             }
+                        }
+                        // A bound or generated column's cell holds its value as text, not controls.
+                        if (cellArray[c].Controls.Count == 0)
+                        {
+                            strText = cellArray[c].Text;
                         }
                         // Every visible column gets a cell, even an empty one, so the rows stay
                         // aligned with the header.

@@ -1480,7 +1480,7 @@ namespace MELNEMEX.SearchControl
             // The column-width index restarts for each row of 2*RowControls cells. For example,
             // with RowControls 4, cell 9 uses entry 1.
             int setDiff = diff % (RowControls * 2);
-            if (ColumnWidth != null && setDiff < (ColumnWidth.Length - 1))
+            if (ColumnWidth != null && setDiff < ColumnWidth.Length)
             {
                 cell.Width = ColumnWidth[setDiff];
             }

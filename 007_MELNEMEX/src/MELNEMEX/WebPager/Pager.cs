@@ -621,8 +621,8 @@ namespace MELNEMEX.WebPager
         {
             get
             {
-                //默认为降序
-                bool sortFieldAscend = false;
+                //默认为升序
+                bool sortFieldAscend = true;
                 if (ViewState["SortFieldAscend"] != null)
                 {
                     sortFieldAscend = (bool)ViewState["SortFieldAscend"];
@@ -667,7 +667,8 @@ namespace MELNEMEX.WebPager
                 int page = 1;
                 // On postback the page comes from the cookie, clamped to the new page count so a
                 // query with fewer rows does not land past its last page. On first load the page
-                // is always 1, clamped to the page count, which gives 0 when there are no records.
+                // is StartPage (the page kept in Session when StartPageID is set), at least 1 and
+                // clamped to the page count, which gives 0 when there are no records.
                 string paramCurrentPage = PageCookies.GetCookie(this.Page, "CurrentPage");
                 if (!string.IsNullOrEmpty(paramCurrentPage))
                 {
@@ -687,7 +688,7 @@ namespace MELNEMEX.WebPager
                 else
                 {
                     const int defaultPage = 1;
-                    page = Math.Max(defaultPage, 1);
+                    page = Math.Max(StartPage, defaultPage);
                     page = Math.Min(page, GetPageCount());
                     ViewState["CurrentPage"] = page;
                     BindData(page);
@@ -792,10 +793,12 @@ namespace MELNEMEX.WebPager
                             try
                             {
                                 // Text that is not a number is ignored and the page stays as it
-                                // was. A number out of range is clamped by the setter.
+                                // was. A number out of range is clamped by the setter; an error
+                                // reading the page is not hidden.
                                 CurrentPage = int.Parse(gotoPageText.Text);
                             }
-                            catch { }
+                            catch (FormatException) { }
+                            catch (OverflowException) { }
                             break;
                         }
 
