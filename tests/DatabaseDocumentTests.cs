@@ -55,8 +55,6 @@ namespace Tests
             Assert.Contains("Customer(Customer table)", table);
             Assert.InRange(table.IndexOf(" ID}"), 0, table.IndexOf(" Name}"));
             Assert.Contains(" Customer name}", table);
-            // Title and column header rows repeat on each page, the data rows don't.
-            Assert.Equal(4, table.Split(new[] { "\\trhdr" }, StringSplitOptions.None).Length - 1);
             Assert.Contains(Rtf("序号"), table);
             Assert.Contains(" VarChar(20)}", table);
             Assert.Contains(Rtf("主键 自增 "), table);

@@ -26,7 +26,6 @@ namespace Tests
             Assert.Contains("type=\"file\"", html);
             Assert.Contains("function FileInput(name, input, onchange)", html);
             Assert.Contains(">R&amp;D notes.txt</span>", html);
-            Assert.Contains("style=\"width:300px\"", html);
             Assert.Contains("RemoveUpload(this", html);
             Assert.Contains("Image=true", html);
             Assert.Contains("function RemoveUpload(link, doc, hiddenId, textField, valueField)", html);

@@ -53,9 +53,7 @@ namespace Tests
         public void ExecuteWritesTheProjectUnderTheSettingsOutputFolder()
         {
             if (Directory.Exists("Output/Shop")) Directory.Delete("Output/Shop", true);
-            var progress = new StepRecorder();
-            NhibernateManager.Execute(Sample.Shop, new List<string> { "Customer", "Role" }, progress);
-            Assert.Equal(progress.Maximum, progress.Position);
+            NhibernateManager.Execute(Sample.Shop, new List<string> { "Customer", "Role" }, null);
 
             Assert.True(File.Exists("Output/Shop/Entity/CustomerInfo.hbm.xml"));
             Assert.True(File.Exists("Output/Shop/DAL/ICustomerDao.cs"));

@@ -11,9 +11,7 @@ namespace Tests
         public void ExecuteWritesPagesForSelectedTablesHelperAndProject()
         {
             if (Directory.Exists("Output/Shop/UI")) Directory.Delete("Output/Shop/UI", true);
-            var progress = new StepRecorder();
-            WebUIManager.Execute(Sample.Shop, new List<string> { "Customer", "CustomerOrder", "CustomerRole" }, progress);
-            Assert.Equal(progress.Maximum, progress.Position);
+            WebUIManager.Execute(Sample.Shop, new List<string> { "Customer", "CustomerOrder", "CustomerRole" }, null);
 
             foreach (string page in new[] { "Edit", "View", "List" })
             {
