@@ -34,6 +34,18 @@ namespace NhibernateGenerator.Adapter
         }
         #endregion
 
+        /// <summary>
+        /// A foreign-key column whose lowercased name contains "id" anywhere (so "ValidFlag"
+        /// matches too) is named after the referenced table, unless another foreign key of the
+        /// table references the same table; otherwise it keeps the column's own name. The
+        /// mapping's many-to-one follows the same rule.
+        /// </summary>
+        internal static bool IsNamedAfterReferencedTable(TableInfo tableInfo, ColumnInfo column)
+        {
+            return column.Name.Name.ToLower().IndexOf("id") >= 0
+                && tableInfo.ColumnList.Values.Count(c => c.IsForeignKey && c.FKReference.TableName.Equals(column.FKReference.TableName)) == 1;
+        }
+
         #region override PrepareFieldAndProperty
         /// <summary>
         /// 组织实体属性列表, 供模板使用
@@ -68,12 +80,7 @@ namespace NhibernateGenerator.Adapter
                     property = new EntityProperty();
                     property.NetType = typeName;
                     property.Description = column.Description;
-                    // A column whose lowercased name contains "id" anywhere (so "ValidFlag"
-                    // matches too) is named after the referenced table, unless another foreign
-                    // key of the table references the same table; otherwise it keeps the
-                    // column's own name.
-                    if (column.Name.Name.ToLower().IndexOf("id") >= 0
-                        && tableInfo.ColumnList.Values.Count(c => c.IsForeignKey && c.FKReference.TableName.Equals(column.FKReference.TableName)) == 1)
+                    if (IsNamedAfterReferencedTable(tableInfo, column))
                     {
                         property.FieldName = column.FKReference.TableName.Alias.ToCamel() + SUFFIX_OF_PO_CLASS;
                         property.PropertyName = column.FKReference.TableName.Alias.ToCapit() + SUFFIX_OF_PO_CLASS;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 using MELNEMEX.CodeGenerator.DatabaseModel.Schema;
 using MELNEMEX.CodeGenerator.TemplateAdapter;
@@ -243,10 +242,8 @@ namespace NhibernateGenerator.Adapter
                     AbstractAdapter.log.Debug(string.Format("The referenced table is {0}", column.FKReference.TableName));
                         many2One = new Many2One();
                         many2One.Column = column.Name.Name.ToString();
-                        // Named as EntityAdapter names the property: after the referenced class when
-                        // the column name contains "id" and no other foreign key references that table.
-                        many2One.Name = column.Name.Name.ToLower().IndexOf("id") >= 0
-                            && tableInfo.ColumnList.Values.Count(c => c.IsForeignKey && c.FKReference.TableName.Equals(column.FKReference.TableName)) == 1
+                        // Named as EntityAdapter names the property.
+                        many2One.Name = EntityAdapter.IsNamedAfterReferencedTable(tableInfo, column)
                             ? column.FKReference.TableName.Alias.ToCapit() + SUFFIX_OF_PO_CLASS
                             : column.Name.Alias.ToCapit();
                         many2oneList.Add(many2One);
