@@ -179,6 +179,20 @@ namespace Tests
             return pager;
         }
 
+        /// <summary>Clicks Export and returns what the response holds.</summary>
+        static string Export(Pager pager)
+        {
+            try
+            {
+                WebHelper.Click(WebHelper.All(pager).OfType<Button>().Single(b => b.ID == "ExportButton"));
+            }
+            catch (System.Reflection.TargetInvocationException e) when (e.InnerException is NullReferenceException || e.InnerException is System.Threading.ThreadAbortException)
+            {
+                // Response.End ends the request; outside a running application it cannot.
+            }
+            return pager.Page.Response.Output.ToString();
+        }
+
         [Fact]
         public void FirstLoadOpensTheStartPageOrTheSessionsAndExportsGeneratedColumns()
         {
@@ -188,15 +202,7 @@ namespace Tests
             Assert.Equal(2, pager.CurrentPage);
             Assert.Equal(11, ((DataTable)grid.DataSource).Rows[0]["ID"]);
 
-            try
-            {
-                WebHelper.Click(WebHelper.All(pager).OfType<Button>().Single(b => b.ID == "ExportButton"));
-            }
-            catch (System.Reflection.TargetInvocationException e) when (e.InnerException is NullReferenceException || e.InnerException is System.Threading.ThreadAbortException)
-            {
-                // Response.End, as in the test below.
-            }
-            Assert.Contains("Karen Adams", pager.Page.Response.Output.ToString());
+            Assert.Contains("Karen Adams", Export(pager));
 
             Page next = WebHelper.NewPage();
             next.Session["customers"] = 3;
@@ -210,16 +216,11 @@ namespace Tests
         public void PagerCountsPagesClampsAndChangesPageSize()
         {
             Page page = WebHelper.NewPage();
-            var form = new HtmlForm { ID = "form1" };
-            page.Controls.Add(form);
             var grid = new DataGrid { ID = "grid", AutoGenerateColumns = false };
             grid.Columns.Add(new TemplateColumn { HeaderText = "Number", ItemTemplate = new LabelTemplate("ID") });
             grid.Columns.Add(new TemplateColumn { HeaderText = "Name", ItemTemplate = new LabelTemplate("Name") });
             grid.Columns.Add(new HyperLinkColumn { Text = "Edit", HeaderText = "Link" });
-            var pager = new Pager { ID = "pager", BindControlID = "grid", PageRecords = 10, ExportEnabled = true };
-            form.Controls.Add(grid);
-            form.Controls.Add(pager);
-            WebHelper.Raise(pager, "OnLoad");
+            Pager pager = NewPager(page, grid, p => { });
 
             pager.SQL = "SELECT * FROM Customer ORDER BY ID DESC";
             Assert.Equal(25, ((DataTable)grid.DataSource).Rows[0]["ID"]);
@@ -242,15 +243,7 @@ namespace Tests
             Assert.Equal(2, pager.CurrentPage);
             Assert.Equal(5, ((DataTable)grid.DataSource).Rows[0]["ID"]);
 
-            try
-            {
-                WebHelper.Click(button("ExportButton"));
-            }
-            catch (System.Reflection.TargetInvocationException e) when (e.InnerException is NullReferenceException || e.InnerException is System.Threading.ThreadAbortException)
-            {
-                // Response.End ends the request; outside a running application it cannot.
-            }
-            string sheet = page.Response.Output.ToString();
+            string sheet = Export(pager);
             Assert.Equal("application/ms-excel", page.Response.ContentType);
             Assert.Contains("Number", sheet);
             Assert.Contains("Alice Brown", sheet);
